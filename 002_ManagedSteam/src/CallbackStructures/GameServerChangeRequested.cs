@@ -10,7 +10,9 @@ namespace ManagedSteam.CallbackStructures
     [StructLayout(LayoutKind.Sequential, Pack = 8)]
     public struct GameServerChangeRequested
     {
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
         char[] rgchServer;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
         char[] rgchPassword;
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA1801:ReviewUnusedParameters", MessageId = "0#")]

@@ -1,0 +1,7 @@
+public class ScoreboardEntry
+{
+	public string userId;
+	public string name;
+	public int rank;
+	public int score;
+}

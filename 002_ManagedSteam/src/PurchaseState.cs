@@ -1,0 +1,10 @@
+namespace ManagedSteam
+{
+    public enum PurchaseState
+    {
+        None,
+        WaitingForService,
+        Succeeded,
+        Failed,
+    }
+}
