@@ -55,9 +55,10 @@ public class ScoreManagerTests : IDisposable
 		var manager = Start<MASScoreManager>();
 		Social.Active.AddScore("G:2", "Ann", "JL1_W1L1", 900);
 		Social.Active.AddScore("G:3", "Bob", "JL1_W1L1", 100);
+		Social.Active.AddScore("G:4", "Cy", "JL1_W1L1", 950);
 		manager.ReportLevelScore(new WorldLevel(1, 1), 500);
 		manager.ReportLevelScore(new WorldLevel(1, 2), 700);
-		Assert.Equal("1 Ann 900, 2 LocalPlayer 500, 3 Bob 100", Read(manager, 1, 1));
+		Assert.Equal("2 Ann 900, 3 LocalPlayer 500, 4 Bob 100", Read(manager, 1, 1));
 	}
 
 	[Fact]
@@ -108,6 +109,7 @@ public class ScoreManagerTests : IDisposable
 		Reign.ScoreManager.AddScore("Ann", "JL1_W2L10", 900);
 		manager.ReportLevelScore(new WorldLevel(2, 10), 500);
 		Assert.Equal("1 Ann 900, 2 BB10Player 500", Read(manager, 2, 10));
+		Assert.Equal("none failed", Read(manager, 4, 1));
 	}
 
 	[Fact]

@@ -104,6 +104,9 @@ public class MASScoreManager : ScoreManager
 		
 		lb = (UnityEngine.SocialPlatforms.ILeaderboard)UnityEngine.Social.CreateLeaderboard();
 		lb.id = level.ToLeaderboardId();
+		bool loaded = false;
+		lb.LoadScores(success => loaded = true);
+		while (!loaded)	yield return null;
 		// Ask for three entries starting one rank above the local player. Rank 10 gives ranks 9 to
 		// 11. Rank 1 or 0 is clamped and gives ranks 1 to 3.
 		lb.range = new UnityEngine.SocialPlatforms.Range(Mathf.Max(1, lb.localUserScore.rank - 1), 3);
@@ -187,8 +190,10 @@ public class MASScoreManager : ScoreManager
 			if (unreportedScores.ContainsKey(leaderboardId)) {
 				long value = unreportedScores[leaderboardId];
 				UnityEngine.Social.ReportScore(value, leaderboardId, success => {
-					if (success) NetworkSucceeded();
-					unreportedScores.Remove(leaderboardId);
+					if (success) {
+						NetworkSucceeded();
+						unreportedScores.Remove(leaderboardId);
+					}
 				});
 				
 				//don't spam game center or things get unhappy

@@ -326,7 +326,11 @@ public class ScoreloopManager : ScoreManager
 	}
 	
 	private void GetLeaderboardCallback(LeaderboardScore[] scores, bool succeeded){
-		if (!succeeded)	return;
+		if (!succeeded) {
+			if (onComplete != null)
+				onComplete(null, true);
+			return;
+		}
 		
 		List<ScoreboardEntry> newScores = new List<ScoreboardEntry>();
 		
@@ -408,8 +412,6 @@ public class ScoreloopManager : ScoreManager
 		}
 	}
 
-	static private Achievement reportAchievement;
-	
 	public override void ReportAchievement(Achievement achievement, float percentComplete)
 	{
 		base.ReportAchievement(achievement, percentComplete);
@@ -427,11 +429,10 @@ public class ScoreloopManager : ScoreManager
 			}
 		}
 		
-		reportAchievement = achievement;
-		Reign.ScoreManager.ReportAchievement (achievementId, ReportAchievementCallback);
+		Reign.ScoreManager.ReportAchievement (achievementId, succeeded => ReportAchievementCallback(achievement, succeeded));
 
 	}
-	private void ReportAchievementCallback(bool succeeded)
+	private void ReportAchievementCallback(Achievement reportAchievement, bool succeeded)
 	{
 		if (succeeded){		
 			displayAchievement(reportAchievement);

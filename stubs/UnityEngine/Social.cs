@@ -15,12 +15,11 @@ namespace UnityEngine
 		public static ILocalUser localUser => Active.localUser;
 		public static ILeaderboard CreateLeaderboard() => new Leaderboard(Active);
 
-		// Sends nothing and never answers while signed out, as Game Center does.
+		// Stores nothing and answers failure while signed out.
 		public static void ReportScore(long score, string board, Action<bool> callback) {
-			if (!localUser.authenticated)
-				return;
-			Active.Keep(localUser.id, board, score);
-			callback(true);
+			if (localUser.authenticated)
+				Active.Keep(localUser.id, board, score);
+			callback(localUser.authenticated);
 		}
 
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) {
