@@ -102,7 +102,7 @@ public class MASScoreManager : ScoreManager
 		
 		yield return new WaitForSeconds(1f);
 		
-		lb = (UnityEngine.SocialPlatforms.ILeaderboard)UnityEngine.Social.CreateLeaderboard();
+		lb = UnityEngine.Social.CreateLeaderboard();
 		lb.id = level.ToLeaderboardId();
 		bool loaded = false;
 		lb.LoadScores(success => loaded = true);
@@ -126,7 +126,7 @@ public class MASScoreManager : ScoreManager
 					entry.userId = scoreboard[i].userID;
 					entry.rank = scoreboard[i].rank;
 					// The service value is a long and is cut to int for ScoreboardEntry.
-					entry.score = (int)(scoreboard[i].value);
+					entry.score = (int)scoreboard[i].value;
 					scores.Add(entry);
 				}
 				

@@ -312,7 +312,7 @@ public class ScoreloopManager : ScoreManager
 		
 		if (!Reign.ScoreManager.IsAuthenticated)	return;
 		
-		Reign.ScoreManager.ReportScore(level.ToLeaderboardId(), (double)score, null);
+		Reign.ScoreManager.ReportScore(level.ToLeaderboardId(), score, null);
 	}
 	
 	public override void GetLeaderboard(WorldLevel level, System.Action<List<ScoreboardEntry>, bool> onComplete)
