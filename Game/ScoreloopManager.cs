@@ -334,14 +334,12 @@ public class ScoreloopManager : ScoreManager
 		
 		List<ScoreboardEntry> newScores = new List<ScoreboardEntry>();
 		
-		int steamRank = 0;
 		foreach(Reign.LeaderboardScore score in scores) {
 			ScoreboardEntry entry = new ScoreboardEntry();
 			entry.score = (int)score.Score;
 			entry.rank = score.Rank;
 			entry.name = score.UserName;
 			newScores.Add(entry);
-			steamRank++;
 		}
 		
 		if (onComplete != null)
@@ -352,7 +350,6 @@ public class ScoreloopManager : ScoreManager
 	
 	private Texture getAchievementTexture(Achievement achievement)
 	{
-		Texture picture = null;
 		foreach(var ach in achievements)
 		{
 			if (achievement.ToString().ToLower() == ach.ID.ToLower())
@@ -361,15 +358,14 @@ public class ScoreloopManager : ScoreManager
 			}
 		}
 		
-		return picture;
+		return null;
 	}
 	
 	static List<Texture> showAchievementTextureQue = new List<Texture>();
 	
 	void displayAchievement(Achievement achievement)
 	{
-		var tile = getAchievementTexture(achievement);
-		showAchievementTextureQue.Add(tile);
+		showAchievementTextureQue.Add(getAchievementTexture(achievement));
 	}
 	
 	static bool showAchievement = false;
