@@ -361,11 +361,11 @@ public class ScoreloopManager : ScoreManager
 		return null;
 	}
 	
-	static List<Texture> showAchievementTextureQue = new List<Texture>();
+	static List<Texture> showAchievementTextureQueue = new List<Texture>();
 	
 	void displayAchievement(Achievement achievement)
 	{
-		showAchievementTextureQue.Add(getAchievementTexture(achievement));
+		showAchievementTextureQueue.Add(getAchievementTexture(achievement));
 	}
 	
 	static bool showAchievement = false;
@@ -384,7 +384,7 @@ public class ScoreloopManager : ScoreManager
 			{
 				showAchievement = false;
 				
-				showAchievementTextureQue.RemoveAt(0);
+				showAchievementTextureQueue.RemoveAt(0);
 				return;
 			}
 			GUI.color = Color.white * Mathf.Max((showAchievementFade >= 1.0f ? 1.0f : showAchievementFade), 0.0f);
@@ -399,9 +399,9 @@ public class ScoreloopManager : ScoreManager
 			GUI.DrawTexture(new Rect(Screen.width-size+offset, Screen.height-size, size, size), BlackTexture);
 			GUI.DrawTexture(new Rect(Screen.width - size*0.5f- imageOffset+offset, Screen.height - imageSize - 24.0f * screenRatio, imageSize, imageSize), showAchievementTexture);
 		}
-		else if (showAchievementTextureQue.Count>0)
+		else if (showAchievementTextureQueue.Count>0)
 		{
-			showAchievementTexture = showAchievementTextureQue[0];
+			showAchievementTexture = showAchievementTextureQueue[0];
 			showAchievementOffset = 200.0f;
 			showAchievementFade = 8.0f;
 			showAchievement = true;
@@ -428,10 +428,10 @@ public class ScoreloopManager : ScoreManager
 		Reign.ScoreManager.ReportAchievement (achievementId, succeeded => ReportAchievementCallback(achievement, succeeded));
 
 	}
-	private void ReportAchievementCallback(Achievement reportAchievement, bool succeeded)
+	private void ReportAchievementCallback(Achievement achievement, bool succeeded)
 	{
 		if (succeeded){		
-			displayAchievement(reportAchievement);
+			displayAchievement(achievement);
 		}
 	}
 
